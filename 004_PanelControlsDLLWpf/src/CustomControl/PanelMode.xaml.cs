@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace PanelControlsDLL.Wpf.CustomControl
+{
+    /// <summary>
+    /// PanelMode.xaml 的逻辑互動
+    /// </summary>
+    /// 
+    /// 使用方法:
+    /// 
+    ///   <MyNamespace:PanelMode/>
+    /// 
+    public partial class PanelMode : UserControl
+    {
+       
+        /// <summary>
+        /// This is the only constructor, so callers must supply name and ips.
+        /// </summary>
+        public PanelMode(string name, string ips)
+        {
+            InitializeComponent();
+        }
+
+       
+    }
+}
