@@ -33,8 +33,8 @@ namespace PanelControlsDLL.Wpf.CustomControl
             txt_max.Text = LanguageConfig.Max[index];
             txt_menuName.Text = LanguageConfig.MenuName[index];
             txt_min.Text = LanguageConfig.Min[index];
-            txt_param1.Text = LanguageConfig.Parameter[index] + (index == 1 ? "1" : "一");
-            txt_param2.Text = LanguageConfig.Parameter[index] + (index == 1 ? "2" : "二");
+            txt_param1.Text = LanguageConfig.Parameter[index] + (index == 0 ? "1" : "一");
+            txt_param2.Text = LanguageConfig.Parameter[index] + (index == 0 ? "2" : "二");
             txt_step.Text = LanguageConfig.Step[index];
         }
     }

@@ -27,8 +27,8 @@ namespace PanelControlsDLL.Wpf.CustomControl
         {
             // index must be valid in every LanguageConfig table used below. MenuName and OK are
             // shared with the other views, so changing their entries relabels all three.
-            txt_param1.Text = LanguageConfig.Parameter[index] + (index == 1 ? "1" : "一");
-            txt_param2.Text = LanguageConfig.Parameter[index] + (index == 1 ? "2" : "二");
+            txt_param1.Text = LanguageConfig.Parameter[index] + (index == 0 ? "1" : "一");
+            txt_param2.Text = LanguageConfig.Parameter[index] + (index == 0 ? "2" : "二");
             txt_muteBtn.Text = LanguageConfig.mute_button[index];
             txt_nemuName.Text = LanguageConfig.MenuName[index];
             txt_unMuteBtn.Text = LanguageConfig.unmute_button[index];

@@ -1,3 +1,5 @@
+using PanelControlsDLL.CustomClass;
+using System.Net;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -20,6 +22,10 @@ namespace PanelControlsDLL.Wpf.CustomControl
         public PanelMode(string name, string ips)
         {
             InitializeComponent();
+            this.txt_ips.Text = ips;
+            this.txt_name.Text = name;
+            // A click asks the panel for the connection; its reply raises ConnectPanelResEvent.
+            this.MouseLeftButtonDown += (s, e) => DevManager2.ConnectPanel(new IPEndPoint(IPAddress.Parse(ips), UDP2.Port));
         }
 
        

@@ -55,7 +55,7 @@ namespace PanelControlsDLL.Wpf.View
         {
             if (((DevManager2.ConnectCmdData)sender).flag == 0)
             {
-                grid_menu.Visibility = System.Windows.Visibility.Visible;
+                grid_menu.Dispatcher.BeginInvoke(new Action(() => grid_menu.Visibility = System.Windows.Visibility.Visible));
             }
         }
 
@@ -141,10 +141,11 @@ namespace PanelControlsDLL.Wpf.View
 
         private void Btn_panel_Click(object sender, RoutedEventArgs e)
         {
-            // Only the visible list is cleared; UDP2.keyValuePairs_UdpIndex keeps earlier
-            // addresses, so panels found before are not added again.
+            // Clearing the address map with the list lets every panel show again in the fresh
+            // result.
+            UDP2.keyValuePairs_UdpIndex.Clear();
             this.pnl_panel.Children.Clear();
-            DevManager2.SearchDevInfo(new IPEndPoint(IPAddress.Parse("235.0.0.50"), 10001));
+            DevManager2.SearchDevInfo(new IPEndPoint(IPAddress.Parse(UDP2.MultIp), UDP2.Port));
         }
 
         private void Rad_Checked(object sender, RoutedEventArgs e)
@@ -186,7 +187,7 @@ namespace PanelControlsDLL.Wpf.View
             this.rad_upgrade.Content = LanguageConfig.UpGrade[index];
             this.btn_panel.LanguageIndex = index;
             this.btn_processor.LanguageIndex = index;
-            this.btn_save.Content = LanguageConfig.Home[index];
+            this.btn_save.Content = LanguageConfig.save[index];
             this.btn_download.Content = LanguageConfig.download[index];
             this.btn_import.Content = LanguageConfig.import[index];
             ConfigFile = LanguageConfig.ConfigFile[index];
