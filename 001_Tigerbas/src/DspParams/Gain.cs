@@ -9,7 +9,7 @@ namespace Tiger.bas.DspParams
     /// Channel gain block mapped to Gain_t; StructFieldIndex gives each field's place in that
     /// struct.
     /// </summary>
-    [RelaType(typeof(Topo_S.Gain_t))]
+    [RelaType(typeof(Core.Topo_S.Gain_t))]
     public class Gain : BaseParam
     {
         [Compile(StructFieldIndex = 3)]

@@ -117,7 +117,7 @@ namespace Tiger.bas.DspParams
 
                 Avail = Convert.ToByte(Avail.Value),
                 SignalGenType = (Byte)SignalGenType.Value,
-                SignalGenAttr = (Topo_S.SiGenAttr_t)SignalGenAttr.FillAudioStruct()
+                SignalGenAttr = (Core.Topo_S.SiGenAttr_t)SignalGenAttr.FillAudioStruct()
             };
             return st;
         }
