@@ -53,8 +53,9 @@ namespace DanteDll
         private static UdpComm udpComm;
 
         /// <summary>
-        /// Runs forever on its own thread. It polls the callback socket every 50 ms and forwards
-        /// each received message. The same PoeDevMsg buffer is reused on every pass.
+        /// Runs forever on a background thread, which does not keep the process alive. It polls the
+        /// callback socket every 50 ms and forwards each received message. The same PoeDevMsg
+        /// buffer is reused on every pass.
         /// </summary>
         private static void ThreadDevCallback()
         {
@@ -84,6 +85,7 @@ namespace DanteDll
             if (devCallbackThread == null)
             {
                 devCallbackThread = new Thread(ThreadDevCallback);
+                devCallbackThread.IsBackground = true;
                 devCallbackThread.Start();
             }
         }

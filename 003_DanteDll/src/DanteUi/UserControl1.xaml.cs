@@ -1,6 +1,8 @@
 using Tiger.bas.Core;
 using DanteUi.ViewModel;
 using DanteDll;
+using DanteUi.Helper;
+using DataPack = DanteUi.Helper.DataPackHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -832,7 +834,7 @@ namespace DanteUi {
 		#region Methods
 
 		private void Init() {
-			imagese = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"Images\greencheck.png", UriKind.Relative));
+			imagese = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"Images\greencheck.png", UriKind.Absolute));
 			Devices.CollectionChanged += Devices_CollectionChanged;
 			MouseDown += DanteRouteControl_MouseDown;
 			MouseDoubleClick += UserControl1_MouseDoubleClick;
