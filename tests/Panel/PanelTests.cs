@@ -11,7 +11,7 @@ using PanelControlsDLL.CustomClass;
 using PanelControlsDLL.Wpf.View;
 using Xunit;
 
-namespace Tests.Panel
+namespace Tests.PanelControls
 {
     /// <summary>
     /// Starts the PanelDevice stand-in (a panel at 127.0.0.2, a processor at 127.0.0.3) on a free
