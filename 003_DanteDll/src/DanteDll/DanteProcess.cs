@@ -1,13 +1,12 @@
 using System;
 using System.Diagnostics;
-using System.Windows.Forms;
 
 namespace DanteDll
 {
     /// <summary>
-    /// Starts the helper program, DanteComm.exe beside the executable. It gets the client's command
-    /// and callback ports and this process's id, so it can end once the client is gone. A new
-    /// start replaces the helper started before.
+    /// Starts the helper program, DanteComm.exe in the program's base folder beside the
+    /// executable. It gets the client's command and callback ports and this process's id, so it
+    /// can end once the client is gone. A new start replaces the helper started before.
     /// </summary>
     public class DanteProcess
     {
@@ -21,7 +20,7 @@ namespace DanteDll
                 {
                     process.Kill();
                 }
-                ProcessStartInfo info = new ProcessStartInfo(System.IO.Path.Combine(Application.StartupPath, "DanteComm.exe"),
+                ProcessStartInfo info = new ProcessStartInfo(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DanteComm.exe"),
                     string.Format("{0} {1} {2}", cmdPort, callbackPort, Process.GetCurrentProcess().Id));
                 info.UseShellExecute = false;
                 info.CreateNoWindow = true;
