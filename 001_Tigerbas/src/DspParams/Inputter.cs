@@ -82,7 +82,8 @@ namespace Tiger.bas.DspParams
             {
                 LinePhants[i] = new NotifyValue<bool>();
             }
-
+            Sensitivity.PropertyChanged += Sensitivity_Changed;
+            DisSensitivity.PropertyChanged += DisSensitivity_Changed;
         }
 
         /// <summary>
