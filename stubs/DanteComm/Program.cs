@@ -77,8 +77,15 @@ namespace DanteComm
             pkt.PackIntParam(ref config, "result", port);
             Send(config, new IPEndPoint(IPAddress.Loopback, int.Parse(args[0])));
 
-            while (ClientAlive(clientPid))
+            // The client is looked for at most once a second, so requests are not held up by it.
+            DateTime checkedAt = DateTime.MinValue;
+            while (true)
             {
+                if ((DateTime.Now - checkedAt).TotalSeconds >= 1)
+                {
+                    if (!ClientAlive(clientPid)) break;
+                    checkedAt = DateTime.Now;
+                }
                 IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
                 byte[] buf;
                 try
@@ -93,7 +100,6 @@ namespace DanteComm
                 string type, cmd;
                 if (pkt.UnPackType(req, out type) && pkt.UnPackCmd(req, out cmd))
                 {
-                    Log(type + " " + cmd);
                     Send(Answer(type, cmd, Params(req)), from);
                 }
             }

@@ -59,6 +59,15 @@ namespace Tests.Dante
         }
     }
 
+    /// <summary>
+    /// Runs alone, after the parallel tests: each exchange with the helper waits only 200 ms.
+    /// </summary>
+    [CollectionDefinition("Dante", DisableParallelization = true)]
+    public class DanteCollection
+    {
+    }
+
+    [Collection("Dante")]
     public class DanteTests : IClassFixture<DanteFixture>
     {
         private readonly DanteFixture fx;
