@@ -234,11 +234,13 @@ namespace DanteComm
                     break;
                 case "Rename":
                     string newName = Str(ps, "new_name");
-                    if (d != null && newName.Length > 0 && !devs.Any(x => x.Name == newName))
+                    bool renamed = d != null && newName.Length > 0 && !devs.Any(x => x.Name == newName);
+                    if (renamed)
                     {
                         foreach (Ch rx in devs.SelectMany(x => x.Rx).Where(x => x.SubDev == d.Name)) rx.SubDev = newName;
                         d.Name = newName;
                     }
+                    pkt.PackIntParam(ref reply, "result", renamed ? 1 : 0);
                     break;
                 case "SetRxChName":
                     if (c != null) c.Name = Str(ps, "name");

@@ -155,12 +155,18 @@ namespace Tests.Dante
         }
 
         [Fact]
-        public void Device_Renamed_KeepsItsDefaultName()
+        public void Device_Renamed_KeepsItsDefaultName_AndATakenNameReachesTheErrorCallback()
         {
+            List<DanteDllErrorCode> codes = new List<DanteDllErrorCode>();
+            CNetworkDll.SetCallBackError(code => codes.Add((DanteDllErrorCode)code));
+            new CDevice("Tx-A").Rename("Rx-B");
+            Assert.Equal(new[] { "Tx-A", "Rx-B" }, Enumerable.Range(0, 2).Select(fx.Net.GetDeviceName));
             new CDevice("Tx-A").Rename("Tx-Z");
+            Assert.Equal(new[] { DanteDllErrorCode.ReNameError, DanteDllErrorCode.ReNameSucess }, codes.ToArray());
             Assert.Equal("Tx-Z", fx.Net.GetDeviceName(0));
             Assert.Equal("Tx-A", new CDevice("Tx-Z").GetDefaultName());
             new CDevice("Tx-Z").Rename("Tx-A");
+            CNetworkDll.SetCallBackError(null);
             Assert.Equal("Tx-A", new CDevice("Tx-A").GetName());
         }
 

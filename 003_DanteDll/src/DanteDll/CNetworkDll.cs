@@ -28,6 +28,7 @@ namespace DanteDll
 
         private static UdpCallback udpDevCallback = null;
         private static CallbackFun devCallback = null;
+        private static ErrorCallback errorCallback = null;
         private static Thread devCallbackThread = null;
         private static Packet pkt = new Packet();
         /// <summary>
@@ -97,7 +98,7 @@ namespace DanteDll
 
         public static void SetCallBackError(ErrorCallback callbackfun)
         {
-
+            errorCallback = callbackfun;
         }
 
         /// <summary>
@@ -777,6 +778,9 @@ namespace DanteDll
             string recv;
             if (NetworkAction(out recv, cmd, sendData))
             {
+                int result;
+                if (pkt.UnPackIntParam(recv, "result", out result) && errorCallback != null)
+                    errorCallback((int)(result == 1 ? DanteDllErrorCode.ReNameSucess : DanteDllErrorCode.ReNameError));
             }
         }
 
