@@ -33,6 +33,7 @@ namespace PanelControlsDLL.Wpf.View
                 rad_home,rad_modify,rad_set,rad_upgrade
             };
             initEventHandle();
+            rad_home.IsChecked = true;
         }
         private void initEventHandle()
         {
@@ -161,11 +162,11 @@ namespace PanelControlsDLL.Wpf.View
                 viewIndex = 2;
             else if (rad.Equals(rad_upgrade))
                 viewIndex = 3;
-            // Only the button for the current page stays visible; the others collapse.
-            this.rad_home.Visibility = viewIndex == 0 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
-            this.rad_set.Visibility = viewIndex == 1 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
-            this.rad_modify.Visibility = viewIndex == 2 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
-            this.rad_upgrade.Visibility = viewIndex == 3 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            // Only the page for the current index stays visible; the others collapse.
+            this.pnl_set.Visibility = viewIndex == 0 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            this.pnl_menu.Visibility = viewIndex == 1 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            this.pnl_modify.Visibility = viewIndex == 2 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            this.pnl_upgrade.Visibility = viewIndex == 3 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
         }
 
         protected override void OnRender(DrawingContext drawingContext)
@@ -187,6 +188,8 @@ namespace PanelControlsDLL.Wpf.View
             this.rad_upgrade.Content = LanguageConfig.UpGrade[index];
             this.btn_panel.LanguageIndex = index;
             this.btn_processor.LanguageIndex = index;
+            this.btn_panel.Content = LanguageConfig.Panel[index];
+            this.btn_processor.Content = LanguageConfig.Processor[index];
             this.btn_save.Content = LanguageConfig.save[index];
             this.btn_download.Content = LanguageConfig.download[index];
             this.btn_import.Content = LanguageConfig.import[index];
