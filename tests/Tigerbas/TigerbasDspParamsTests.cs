@@ -86,6 +86,7 @@ namespace Tests.Tigerbas
 
         [Theory]
         [InlineData(typeof(AEC))]
+        [InlineData(typeof(AFC))]
         [InlineData(typeof(DCAer))]
         [InlineData(typeof(Equalizer))]
         [InlineData(typeof(Filter))]
@@ -94,6 +95,7 @@ namespace Tests.Tigerbas
         [InlineData(typeof(Gate))]
         [InlineData(typeof(GEN))]
         [InlineData(typeof(Grouper))]
+        [InlineData(typeof(Inputter))]
         [InlineData(typeof(Inverter))]
         [InlineData(typeof(SystemMute))]
         public void CloneWritesWhatTheSourceWrites(Type type)
@@ -104,12 +106,19 @@ namespace Tests.Tigerbas
         }
 
         [Fact]
-        public void AfcAndInputterClonesCopyWhatSetParamValueCopies()
+        public void ClonesCopyWhatSetParamValueCopies()
         {
             AFC afc = Edited<AFC>();
+            afc.IsEnabled.Value = true;
+            afc.AFCClean.Value = true;
             AFC afcCopy = (AFC)afc.Clone();
-            Assert.Equal(new object[] { false, (byte)2, (short)1, (short)500 },
-                new object[] { afcCopy.ByPass.Value, afcCopy.AFCLevel.Value, afcCopy.AFCType.Value, afcCopy.DetectionTime.Value });
+            Assert.Equal(new object[] { false, (byte)2, (short)1, (short)500, true, true },
+                new object[] { afcCopy.ByPass.Value, afcCopy.AFCLevel.Value, afcCopy.AFCType.Value, afcCopy.DetectionTime.Value,
+                    afcCopy.IsEnabled.Value, afcCopy.AFCClean.Value });
+
+            Gate gate = Edited<Gate>();
+            gate.GDepth.Value = 500;
+            Assert.Equal(500, ((Gate)gate.Clone()).GDepth.Value);
 
             Inputter input = Edited<Inputter>();
             input.ChnnIndex = 4;
@@ -121,6 +130,39 @@ namespace Tests.Tigerbas
             Assert.Equal(12, copy.Sensitivitys[5].Value);
             Assert.True(copy.LinePhants[4].Value);
             Assert.Equal((short)120, copy.PitMul.Value);
+        }
+
+        [Fact]
+        public void AfcWritesNoMoreFiltersThanItHolds()
+        {
+            AFC_t st = (AFC_t)Edited<AFC>().FillAudioStruct();
+            st.EQNum = 20;
+            AFC back = new AFC();
+            back.FillParams(st);
+            Assert.Equal(Raw(st), Raw(back.FillAudioStruct()));
+        }
+
+        [Fact]
+        public void NamesLongerThanTheirBufferAreCutToIt()
+        {
+            string name = new string('n', 40), cut = name.Substring(0, 32);
+            DCAer dca = new DCAer();
+            dca.DCAName.Value = name;
+            DCAer dcaBack = new DCAer();
+            dcaBack.FillParams(dca.FillAudioStruct());
+            Assert.Equal(cut, dcaBack.DCAName.Value);
+
+            Grouper group = new Grouper();
+            group.GroupName.Value = name;
+            Grouper groupBack = new Grouper();
+            groupBack.FillParams(group.FillAudioStruct());
+            Assert.Equal(cut, groupBack.GroupName.Value);
+
+            Inputter input = new Inputter();
+            input.Alias.Value = name;
+            Inputter inputBack = new Inputter();
+            inputBack.FillParams(input.FillAudioStruct());
+            Assert.Equal(cut, inputBack.Alias.Value);
         }
 
         [Theory]

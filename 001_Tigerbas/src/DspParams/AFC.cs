@@ -70,18 +70,15 @@ namespace Tiger.bas.DspParams
         }
 
         /// <summary>
-        /// InitParam is not called here; SetParamValue then copies filters only as far as this
-        /// instance's list reaches.
+        /// InitParam builds the filter list first, so SetParamValue has the filters to copy into.
         /// </summary>
         public AFC(AFC param)
             : base(param)
         {
+            this.InitParam();
             this.SetParamValue(param);
         }
 
-        /// <summary>
-        /// Threshold, Limiter, EQNum and the enable and clean flags are not copied.
-        /// </summary>
         public override void SetParamValue(BaseParam param)
         {
             AFC p = param as AFC;
@@ -89,6 +86,11 @@ namespace Tiger.bas.DspParams
             AFCLevel.Value = p.AFCLevel.Value;
             AFCType.Value = p.AFCType.Value;
             DetectionTime.Value = p.DetectionTime.Value;
+            Threshold.Value = p.Threshold.Value;
+            Limiter.Value = p.Limiter.Value;
+            EQNum.Value = p.EQNum.Value;
+            IsEnabled.Value = p.IsEnabled.Value;
+            AFCClean.Value = p.AFCClean.Value;
             for (int i = 0; i < EQFilter.Count; i++)
             {
                 EQFilter[i].SetParamValue(p.EQFilter[i]);
@@ -113,9 +115,8 @@ namespace Tiger.bas.DspParams
             aud_struct.Type = AFCType.Value;
             aud_struct.Frep = DetectionTime.Value;
 
-            // The loop follows EQNum rather than the list length, so EQNum above the list length
-            // throws here.
-            for (int i = 0; i < aud_struct.EQNum; i++)
+            // The loop follows EQNum, as far as the filter list reaches.
+            for (int i = 0; i < aud_struct.EQNum && i < EQFilter.Count; i++)
             {
                 Filter fi = EQFilter[i];
                 aud_struct.EQ[i].Freq = fi.Freq.Value;

@@ -117,10 +117,10 @@ namespace Tiger.bas.DspParams
         {
             DCACtrl_t aud_struct = new DCACtrl_t(1);
             aud_struct.gainPercent = Gain.Value;
-            // The UTF-8 name is copied into the fixed name buffer whole; a name longer than the
-            // buffer makes Array.Copy throw.
+            // The UTF-8 name is copied into the fixed name buffer; a name longer than the buffer is
+            // cut to its length.
             byte[] name = Encoding.UTF8.GetBytes(DCAName.Value);
-            Array.Copy(name, aud_struct.name, name.Length);
+            Array.Copy(name, aud_struct.name, Math.Min(name.Length, aud_struct.name.Length));
             aud_struct.type = ChanType.Value;
             aud_struct.Mute = Convert.ToByte(Mute.Value);
             for (int i = 0; i < ChanValueList.Count; i++)

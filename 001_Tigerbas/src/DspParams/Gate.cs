@@ -66,9 +66,6 @@ namespace Tiger.bas.DspParams
             SetParamValue(param);
         }
 
-        /// <summary>
-        /// GDepth is not copied here, and GDecay is assigned twice.
-        /// </summary>
         public override void SetParamValue(BaseParam param)
         {
             Gate gateParam = param as Gate;
@@ -77,7 +74,7 @@ namespace Tiger.bas.DspParams
             GHold.Value = gateParam.GHold.Value;
             GAttack.Value = gateParam.GAttack.Value;
             GThresHold.Value = gateParam.GThresHold.Value;
-            GDecay.Value = gateParam.GDecay.Value;
+            GDepth.Value = gateParam.GDepth.Value;
 
         }
 

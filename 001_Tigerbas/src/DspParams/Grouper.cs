@@ -83,9 +83,9 @@ namespace Tiger.bas.DspParams
         {
             GroupCtrl_t aud_struct = new GroupCtrl_t(1);
             aud_struct.gainValue = Gain.Value;
-            // A name whose UTF-8 form exceeds the structure's name buffer makes Array.Copy throw.
+            // A name whose UTF-8 form exceeds the structure's name buffer is cut to its length.
             byte[] name = Encoding.UTF8.GetBytes(GroupName.Value);
-            Array.Copy(name, aud_struct.name, name.Length);
+            Array.Copy(name, aud_struct.name, Math.Min(name.Length, aud_struct.name.Length));
             aud_struct.type = ChanType.Value;
             aud_struct.Mute =Convert.ToByte( Mute.Value);
             for (int i = 0; i < ChanValueList.Count; i++)

@@ -124,6 +124,12 @@ namespace Tiger.bas.DspParams
             DisSensitivity.Value = inputParam.DisSensitivity.Value;
             PitBypass.Value = inputParam.PitBypass.Value;
             PitMul.Value = inputParam.PitMul.Value;
+            GainRange[0].Value = inputParam.GainRange[0].Value;
+            GainRange[1].Value = inputParam.GainRange[1].Value;
+            Voice.Value = inputParam.Voice.Value;
+            Tel.Value = inputParam.Tel.Value;
+            IsPre.Value = inputParam.IsPre.Value;
+            ChnType.Value = inputParam.ChnType.Value;
             for (int i = 0; i < 6; i++)
             {
                 Sensitivitys[i].Value = inputParam.Sensitivitys[i].Value;
@@ -142,9 +148,9 @@ namespace Tiger.bas.DspParams
 
             Core.Topo_S.InputCtrl_t st = new Core.Topo_S.InputCtrl_t(0);
             // The encoded alias is copied into the fixed InputAlias buffer; an alias longer than
-            // the buffer makes Array.Copy throw.
+            // the buffer is cut to its length.
             byte[] temp = System.Text.Encoding.UTF8.GetBytes(this.Alias.Value);
-            Array.Copy(temp, st.InputAlias, temp.Length);
+            Array.Copy(temp, st.InputAlias, Math.Min(temp.Length, st.InputAlias.Length));
 
             st.IType = Convert.ToByte(IType.Value);
             st.Mute = Convert.ToByte(Mute.Value);
@@ -186,9 +192,8 @@ namespace Tiger.bas.DspParams
             System.Type stType = (Type)Aud_struct.GetType();
             Core.Topo_S.InputCtrl_t InputterVar = (Core.Topo_S.InputCtrl_t)Aud_struct;
             int length = 0;
-            // The alias ends at the first zero byte; a buffer with no zero byte would run past its
-            // end and throw.
-            while (InputterVar.InputAlias[length] != 0)
+            // The alias ends at the first zero byte, or at the end of a buffer it fills.
+            while (length < InputterVar.InputAlias.Length && InputterVar.InputAlias[length] != 0)
             {
                 length++;
             }
