@@ -25,7 +25,18 @@ namespace Tiger.bas.Core
 
         protected SmartException(System.Runtime.Serialization.SerializationInfo info,
                                   System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
+            this.smartErrorType = (SmartErrorType)info.GetInt32("smartErrorType");
+            this.smartLogLevel = (SmartLogLevel)info.GetInt32("smartLogLevel");
+        }
+
+        public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info,
+                                           System.Runtime.Serialization.StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("smartErrorType", (int)smartErrorType);
+            info.AddValue("smartLogLevel", (int)smartLogLevel);
         }
 
         /// <summary>
