@@ -300,8 +300,9 @@ namespace DanteComm
         }
 
         /// <summary>
-        /// One line per resolved subscription: src,srcChId,dst,dstChId,subSrc,subSrcChName,
-        /// srcFlowId,slotId,dstFlowId,sampleRate,encoding. Each transmitting device sends one flow.
+        /// One line per subscription: src,srcChId,dst,dstChId,subSrc,subSrcChName,
+        /// srcFlowId,slotId,dstFlowId,sampleRate,encoding. Each transmitting device sends one flow;
+        /// a subscription to a channel that is not on the network has an empty src and zero ids.
         /// </summary>
         static List<string> Connects()
         {
@@ -312,10 +313,10 @@ namespace DanteComm
                 {
                     Dev txDev = devs.FirstOrDefault(x => x.Name == rx.SubDev);
                     Ch tx = txDev == null ? null : txDev.Tx.FirstOrDefault(x => x.Name == rx.SubCh);
-                    if (tx == null) continue;
-                    int flow = devs.IndexOf(txDev) + 1;
+                    if (string.IsNullOrEmpty(rx.SubDev)) continue;
+                    int id = tx == null ? 0 : tx.Id, flow = tx == null ? 0 : devs.IndexOf(txDev) + 1;
                     list.Add(string.Format("{0},{1},{2},{3},{4},{5},{6},{7},{8},48000,24",
-                        txDev.Name, tx.Id, rxDev.Name, rx.Id, rx.SubDev, rx.SubCh, flow, tx.Id - 1, flow));
+                        tx == null ? "" : txDev.Name, id, rxDev.Name, rx.Id, rx.SubDev, rx.SubCh, flow, Math.Max(id - 1, 0), flow));
                 }
             }
             return list;
@@ -350,7 +351,7 @@ namespace DanteComm
         static void SendStatus(Dev d, QueryType type)
         {
             object st = null;
-            List<string> all = Connects();
+            List<string> all = Connects().Where(l => !l.StartsWith(",")).ToList();
             switch (type)
             {
                 case QueryType.Interfaces:

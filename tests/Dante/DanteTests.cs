@@ -130,6 +130,13 @@ namespace Tests.Dante
             fx.Net.Subscribe("Rx-B", 2, null, null);
             Assert.True(fx.Net.RetrieveConnects());
             Assert.Equal(0, fx.Net.GetConnectCount());
+
+            fx.Net.Subscribe("Rx-B", 1, "Gone", "Out9");
+            Assert.True(fx.Net.RetrieveConnects());
+            Connect unresolved = fx.Net.GetConnect(0);
+            Assert.Equal(new ConnectBase("", 0, "Rx-B", 1), unresolved);
+            Assert.Equal("Out9", unresolved.subSrcChName);
+            fx.Net.Subscribe("Rx-B", 1, null, null);
         }
 
         [Fact]

@@ -495,7 +495,7 @@ namespace DanteDll
                 if (pkt.UnPackStringLineParam(recv, "result", out result))
                 {
                     char[] delimiterChars = { ',' };
-                    string[] values = result.Split(delimiterChars, StringSplitOptions.RemoveEmptyEntries);
+                    string[] values = result.Split(delimiterChars);
                     int i = 0;
 
                     // The order of these reads must follow the field order the helper writes.

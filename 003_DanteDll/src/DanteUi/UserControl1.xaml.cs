@@ -426,9 +426,9 @@ namespace DanteUi {
 								DanteSamplerate samplerate = (DanteSamplerate)DataPack.ToStruct(data, typeof(DanteSamplerate));
 								rec_Dev.DevModel.Samplerates.Clear();
 								for (int d = 0; d < samplerate.AvailCount; d++) {
-									// A count that reaches the array length leaves the list empty
-									// rather than reading past the end.
-									if (samplerate.AvailCount >= samplerate.Samplerate.Length) {
+									// A count past the array length leaves the list empty rather
+									// than reading past the end.
+									if (samplerate.AvailCount > samplerate.Samplerate.Length) {
 										break;
 									}
 									rec_Dev.DevModel.Samplerates.Add(d, samplerate.Samplerate[d].ToString());
