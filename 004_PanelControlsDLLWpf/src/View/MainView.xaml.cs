@@ -173,8 +173,8 @@ namespace PanelControlsDLL.Wpf.View
         {
             base.OnRender(drawingContext);
             // Leaves 80 units of the control's height for the two search buttons and margins.
-            pnl_panel.MaxHeight = this.ActualHeight - 80;
-            pnl_processor.MaxHeight = this.ActualHeight - 80;
+            pnl_panel.MaxHeight = Math.Max(0, this.ActualHeight - 80);
+            pnl_processor.MaxHeight = Math.Max(0, this.ActualHeight - 80);
         }
         /// <summary>
         /// index selects the entry in each LanguageConfig array and must be within their bounds.

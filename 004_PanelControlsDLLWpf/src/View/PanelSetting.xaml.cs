@@ -18,8 +18,8 @@ namespace PanelControlsDLL.Wpf.View
         {
             base.OnRender(drawingContext);
             // This is recomputed on every render, so the list keeps 120 units for the header and
-            // bottom rows; e.g. a 400-high control caps the list at 280.
-            pnl_list.MaxHeight = this.ActualHeight - 120;
+            // bottom rows; e.g. a 400-high control caps the list at 280, and one below 120 at 0.
+            pnl_list.MaxHeight = System.Math.Max(0, this.ActualHeight - 120);
         }
         public void LanguageChanged(int index)
         {
