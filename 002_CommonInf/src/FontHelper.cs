@@ -14,6 +14,7 @@ namespace Common.Inf
 
             // DpiX is 96 at 100% scaling, so the ratio is 1.0; at 144 DPI it is 1.5.
             DpixRatio = g.DpiX / 96;
+            g.Dispose();
             // The 9-point size is divided by the ratio, so at 1.5 the shared font becomes 6
             // points.
             CommonFont= new Font(SystemFonts.DefaultFont.FontFamily, 9 / DpixRatio);
