@@ -58,20 +58,11 @@ namespace Tests.Tigerbas
             return b;
         }
 
+        // Every block, each with its edits.
+        public static IEnumerable<object[]> Blocks => Edits.Keys.Select(t => new object[] { t });
+
         [Theory]
-        [InlineData(typeof(AEC))]
-        [InlineData(typeof(AFC))]
-        [InlineData(typeof(DCAer))]
-        [InlineData(typeof(Equalizer))]
-        [InlineData(typeof(Filter))]
-        [InlineData(typeof(Filter2))]
-        [InlineData(typeof(Gain))]
-        [InlineData(typeof(Gate))]
-        [InlineData(typeof(GEN))]
-        [InlineData(typeof(Grouper))]
-        [InlineData(typeof(Inputter))]
-        [InlineData(typeof(Inverter))]
-        [InlineData(typeof(SystemMute))]
+        [MemberData(nameof(Blocks))]
         public void WhatABlockWritesReadsBackIntoAFreshBlock(Type type)
         {
             BaseParam block = (BaseParam)Activator.CreateInstance(type);
@@ -85,19 +76,7 @@ namespace Tests.Tigerbas
         }
 
         [Theory]
-        [InlineData(typeof(AEC))]
-        [InlineData(typeof(AFC))]
-        [InlineData(typeof(DCAer))]
-        [InlineData(typeof(Equalizer))]
-        [InlineData(typeof(Filter))]
-        [InlineData(typeof(Filter2))]
-        [InlineData(typeof(Gain))]
-        [InlineData(typeof(Gate))]
-        [InlineData(typeof(GEN))]
-        [InlineData(typeof(Grouper))]
-        [InlineData(typeof(Inputter))]
-        [InlineData(typeof(Inverter))]
-        [InlineData(typeof(SystemMute))]
+        [MemberData(nameof(Blocks))]
         public void CloneWritesWhatTheSourceWrites(Type type)
         {
             BaseParam block = (BaseParam)Activator.CreateInstance(type);
