@@ -21,16 +21,16 @@ namespace zlib
         private readonly Stream target;
         private ZlibStream z;
 
-        public ZOutputStream(Stream out_Renamed)
+        public ZOutputStream(Stream output)
         {
-            target = out_Renamed;
-            z = new ZlibStream(out_Renamed, CompressionMode.Decompress);
+            target = output;
+            z = new ZlibStream(output, CompressionMode.Decompress);
         }
 
-        public ZOutputStream(Stream out_Renamed, int level)
+        public ZOutputStream(Stream output, int level)
         {
-            target = out_Renamed;
-            z = new ZlibStream(out_Renamed, CompressionMode.Compress,
+            target = output;
+            z = new ZlibStream(output, CompressionMode.Compress,
                 level == zlibConst.Z_DEFAULT_COMPRESSION ? CompressionLevel.Default : (CompressionLevel)level);
         }
 
