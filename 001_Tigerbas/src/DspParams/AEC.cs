@@ -66,8 +66,7 @@ namespace Tiger.bas.DspParams
 
         public override object Clone()
         {
-            AEC p = new AEC(this);
-            return p;
+            return new AEC(this);
         }
 
         /// <summary>

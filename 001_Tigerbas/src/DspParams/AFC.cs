@@ -51,8 +51,8 @@ namespace Tiger.bas.DspParams
         {
             ByPass.Value = true;
             AFCLevel.Value = 0;
-            FftNum.Value = (short)32;
-            EQNum.Value =(short)16;
+            FftNum.Value = 32;
+            EQNum.Value =16;
             DetectionTime.Value = 0;
               EQFilter = new List<Filter>();
               // The filter count follows EQNum, which has just been set to 16.
@@ -99,8 +99,7 @@ namespace Tiger.bas.DspParams
 
         public override object Clone()
         {
-            AFC p = new AFC(this);
-            return p;
+            return new AFC(this);
         }
 
         public override object FillAudioStruct()
@@ -172,8 +171,7 @@ namespace Tiger.bas.DspParams
                 dicIndexCalced[f.ByPass].FieldInfo.FieldIndex = 0x08;
                 dicIndexCalced[f.FType].FieldInfo.FieldIndex = 0x09;
             } 
-            List<NotifyValueInfo> l = dicIndexCalced.Values.ToList<NotifyValueInfo>();
-            return l;
+            return dicIndexCalced.Values.ToList();
         }
     }
 }

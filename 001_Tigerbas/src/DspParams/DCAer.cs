@@ -109,8 +109,7 @@ namespace Tiger.bas.DspParams
 
         public override object Clone()
         {
-            DCAer p = new DCAer(this);
-            return p;
+            return new DCAer(this);
         }
 
         public override object FillAudioStruct()

@@ -67,8 +67,7 @@ namespace Tiger.bas.DspParams
             // Maps EQType to a sendv index, for example 2 to 2 and 12 to 5; a units digit above 2
             // or a tens digit above 1 runs past the six entries and throws.
             int id=EQType.Value/10==0?EQType.Value%10:EQType.Value%10+3;
-            byte id2 = sendv[id];
-            SectionNum.Value = Convert.ToInt32(id2);
+            SectionNum.Value = sendv[id];
         }
         void FP_AllBypassChanging(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
@@ -106,8 +105,7 @@ namespace Tiger.bas.DspParams
 
         public override object Clone()
         {
-            Equalizer fp = new Equalizer(this);
-            return fp;
+            return new Equalizer(this);
         }
 
         /// <summary>
@@ -126,8 +124,7 @@ namespace Tiger.bas.DspParams
                 dicIndexCalced[f.QValue].FieldInfo.FieldIndex = 0x0c;
                 dicIndexCalced[f.ByPass].FieldInfo.FieldIndex = 0x08;
             } 
-            List<NotifyValueInfo> l = dicIndexCalced.Values.ToList<NotifyValueInfo>();
-            return l;
+            return dicIndexCalced.Values.ToList();
         }
         public override object FillAudioStruct()
         {

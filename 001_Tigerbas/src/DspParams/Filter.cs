@@ -163,7 +163,7 @@ namespace Tiger.bas.DspParams
             {
                 st.FType = Core.Topo_S.FilterType_e.bqVariableQ2;
             }
-            SubType.Value = (TBQ_Type)(byte)st.FType;
+            SubType.Value = (TBQ_Type)st.FType;
             // Bypass is read last for the same reason as in SetParamValue: the earlier assignments
             // may switch it off.
             ByPass.Value = Convert.ToBoolean(st.ByPass);

@@ -75,8 +75,7 @@ namespace Tiger.bas.DspParams
 
         public override object Clone()
         {
-            Grouper p = new Grouper(this);
-            return p;
+            return new Grouper(this);
         }
 
         public override object FillAudioStruct()

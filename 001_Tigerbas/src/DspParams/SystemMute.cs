@@ -41,8 +41,7 @@ namespace Tiger.bas.DspParams
 
         public override object Clone()
         {
-            SystemMute p = new SystemMute(this);
-            return p;
+            return new SystemMute(this);
         }
 
         public override object FillAudioStruct()
