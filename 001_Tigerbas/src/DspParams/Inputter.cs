@@ -189,48 +189,47 @@ namespace Tiger.bas.DspParams
 
         public override void FillParams(object Aud_struct)
         {
-            System.Type stType = (Type)Aud_struct.GetType();
-            Core.Topo_S.InputCtrl_t InputterVar = (Core.Topo_S.InputCtrl_t)Aud_struct;
+            Core.Topo_S.InputCtrl_t st = (Core.Topo_S.InputCtrl_t)Aud_struct;
             int length = 0;
             // The alias ends at the first zero byte, or at the end of a buffer it fills.
-            while (length < InputterVar.InputAlias.Length && InputterVar.InputAlias[length] != 0)
+            while (length < st.InputAlias.Length && st.InputAlias[length] != 0)
             {
                 length++;
             }
-            this.Alias.Value = System.Text.Encoding.UTF8.GetString(InputterVar.InputAlias, 0, length);
+            this.Alias.Value = System.Text.Encoding.UTF8.GetString(st.InputAlias, 0, length);
             // Enum.ToObject accepts bytes with no matching InputType member.
-            IType.Value = (InputType)Enum.ToObject(typeof(InputType), InputterVar.IType);
+            IType.Value = (InputType)Enum.ToObject(typeof(InputType), st.IType);
 
-            Mute.Value = Convert.ToBoolean(InputterVar.Mute);
-            ChanGain.Value = InputterVar.ChanGain;
-            Phant.Value= Convert.ToBoolean(InputterVar.IHWAttr.MicAttr.Phant);
-            Sensitivity.Value = InputterVar.IHWAttr.LineAttr.Sensitivity;
-            Invert.Value = Convert.ToBoolean(InputterVar.Inverted);
-            Voice.Value = Convert.ToBoolean(InputterVar.pannel_voice);
-            Tel.Value = Convert.ToBoolean(InputterVar.tel_Ctrl);
-            IsPre.Value = Convert.ToBoolean(InputterVar.Ispre);
-            ChnType.Value = InputterVar.ChnType;
+            Mute.Value = Convert.ToBoolean(st.Mute);
+            ChanGain.Value = st.ChanGain;
+            Phant.Value= Convert.ToBoolean(st.IHWAttr.MicAttr.Phant);
+            Sensitivity.Value = st.IHWAttr.LineAttr.Sensitivity;
+            Invert.Value = Convert.ToBoolean(st.Inverted);
+            Voice.Value = Convert.ToBoolean(st.pannel_voice);
+            Tel.Value = Convert.ToBoolean(st.tel_Ctrl);
+            IsPre.Value = Convert.ToBoolean(st.Ispre);
+            ChnType.Value = st.ChnType;
 
             #region Iron
             // A reversed or empty range from the device is replaced with the full range of
             // GainRange[0], -7200..1200.
-            if (InputterVar.GainMax <= InputterVar.GainMin)
+            if (st.GainMax <= st.GainMin)
             {
                 GainRange[0].Value = GainRange[0].min;
                 GainRange[1].Value = GainRange[0].max;
             }
             else
             {
-                GainRange[0].Value = InputterVar.GainMin;
-                GainRange[1].Value = InputterVar.GainMax;
+                GainRange[0].Value = st.GainMin;
+                GainRange[1].Value = st.GainMax;
             }
             for (int i = 0; i < 6; i++)
             {
-                Sensitivitys[i].Value = InputterVar.StereoLine[i].Sensitivity;
-                LinePhants[i].Value = Convert.ToBoolean(InputterVar.StereoLine[i].Phant);
+                Sensitivitys[i].Value = st.StereoLine[i].Sensitivity;
+                LinePhants[i].Value = Convert.ToBoolean(st.StereoLine[i].Phant);
             }
-            PitBypass.Value = Convert.ToBoolean(InputterVar.PitchShiftBypass);
-            PitMul.Value = InputterVar.PitchShiftMultiple;
+            PitBypass.Value = Convert.ToBoolean(st.PitchShiftBypass);
+            PitMul.Value = st.PitchShiftMultiple;
         }
         #endregion
 
