@@ -172,13 +172,10 @@ namespace DanteDll
         /// </summary>
         private static void ClearFile(string logFile)
         {
-            string startupPath;
-            startupPath = Application.StartupPath;
-            string file = string.Format("{0}\\Log\\{1}", startupPath, logFile);
+            string file = string.Format("{0}\\Log\\{1}", Application.StartupPath, logFile);
             try
             {
-                System.IO.FileMode fm = System.IO.FileMode.Truncate;
-                System.IO.FileStream fs = new System.IO.FileStream(file, fm);
+                System.IO.FileStream fs = new System.IO.FileStream(file, System.IO.FileMode.Truncate);
                 fs.Flush();
                 fs.Close();
             }
@@ -206,10 +203,7 @@ namespace DanteDll
             Console.WriteLine("SaveDanteCommInfo path=" + path);
             string file = string.Format("{0}\\Log\\{1}", path, "AppComm.log");
             Console.WriteLine("SaveDanteCommInfo file=" + file);
-            string date;
-            DateTime now = DateTime.Now;
-            now = now.ToLocalTime();
-            date = now.ToString();
+            string date = DateTime.Now.ToLocalTime().ToString();
             try
             {
                 System.IO.FileMode fm = append ? System.IO.FileMode.Append : System.IO.FileMode.Create;
@@ -301,7 +295,7 @@ namespace DanteDll
             string recv;
             lock_();
             if (udpComm.RecvStringTimeout(out recv,2000) &&
-                CheckRecv(recv, "PktConfig", checkCmd))
+                CheckRecv(recv, Packet.PKT_CTRL_CONFIG, checkCmd))
             {
                 Console.WriteLine("recv dante commm:\n" + recv);
                 int newPort;
@@ -344,7 +338,7 @@ namespace DanteDll
             udpComm.ClearRecvBuffer();
             udpComm.SendString(sendData);
             if (udpComm.RecvString(out recv) &&
-                CheckRecv(recv, "PktCtrl", checkCmd))
+                CheckRecv(recv, Packet.PKT_CTRL_TYPE, checkCmd))
             {
                 ret = true;
                 // Resetting here means only consecutive failures can trigger a restart.
@@ -376,7 +370,7 @@ namespace DanteDll
             udpComm.ClearRecvBuffer();
             udpComm.SendString(sendData);
             if (udpComm.RecvString(out recv) &&
-                CheckRecv(recv, "PktDevice", checkCmd))
+                CheckRecv(recv, Packet.PKT_DEVICE_TYPE, checkCmd))
             {
                 ret = true;
                 checkCommCount = 0;
@@ -406,7 +400,7 @@ namespace DanteDll
             udpComm.ClearRecvBuffer();
             udpComm.SendString(sendData);
             if (udpComm.RecvString(out recv) &&
-                CheckRecv(recv, "PktNetwork", checkCmd))
+                CheckRecv(recv, Packet.PKT_NETWORK_TYPE, checkCmd))
             {
                 ret = true;
                 checkCommCount = 0;
@@ -537,7 +531,7 @@ namespace DanteDll
         public static string Network_GetDeviceName(CNetworkDll network, int index)
         {
             string cmd = "GetDeviceName";
-            string sendData = pkt.PackNetwork("GetDeviceName");
+            string sendData = pkt.PackNetwork(cmd);
             string recv;
             string result = "";
             pkt.PackIntParam(ref sendData, "index", index);
@@ -555,7 +549,7 @@ namespace DanteDll
         public static void Network_StoreConfig(CNetworkDll network, string devName)
         {
             string cmd = "StoreConfig";
-            string sendData = pkt.PackNetwork("StoreConfig");
+            string sendData = pkt.PackNetwork(cmd);
             pkt.PackStringParam(ref sendData, "devName", devName);        
             string recv;
             if (NetworkAction(out recv, cmd, sendData))
@@ -566,7 +560,7 @@ namespace DanteDll
         public static void Network_ClearConfig(CNetworkDll network, string devName)
         {
             string cmd = "ClearConfig";
-            string sendData = pkt.PackNetwork("ClearConfig");
+            string sendData = pkt.PackNetwork(cmd);
             pkt.PackStringParam(ref sendData, "devName", devName);        
             string recv;
             if (NetworkAction(out recv, cmd, sendData))
