@@ -12,7 +12,7 @@ namespace DanteDll
     /// </summary>
     public class Device
     {
-        private readonly string _dve;
+        private readonly string _devName;
         private readonly CNetworkDll _network;
         private DanteUi.UserControl1.DeviceControl rxDeviceControl;
         private DanteUi.UserControl1.DeviceControl txDeviceControl;
@@ -45,7 +45,7 @@ namespace DanteDll
         public Device(CNetwork network, string device, int rxChCnt, int txChCnt)
         {
             _network = network.IntoCNetwork();
-            _dve = device;
+            _devName = device;
             cDevice_ = new CDevice(device);
             name_ = cDevice_.GetName();
             defaultName_ = cDevice_.GetDefaultName();
@@ -58,7 +58,7 @@ namespace DanteDll
                 Boolean success;
                 for (int i = 0; i < 3; ++i)
                 {
-                    rxChCnt_ = CDeviceDll.Device_GetChCountConfirm(_dve, true, out success);
+                    rxChCnt_ = CDeviceDll.Device_GetChCountConfirm(_devName, true, out success);
                     Console.WriteLine("device={0} rxChCount={1}", name_, rxChCnt_, txChCnt_);
                     // A failed query ends the retries at once. Only a successful answer of zero is
                     // retried.
@@ -72,7 +72,7 @@ namespace DanteDll
                 Boolean success;
                 for (int i = 0; i < 3; ++i)
                 {
-                    txChCnt_ = CDeviceDll.Device_GetChCountConfirm(_dve, false, out success);
+                    txChCnt_ = CDeviceDll.Device_GetChCountConfirm(_devName, false, out success);
                     Console.WriteLine("device={0}  txChCount={1}", name_, txChCnt_);
                     if (!success || txChCnt_ != 0) break;
                     Console.WriteLine("device={0} get tx channel invalid", name_);
@@ -108,7 +108,7 @@ namespace DanteDll
                 for (int index = 0; index < count; ++index)
                 {
                     var ch = new Channel { isRx = isRx };
-                    cDevice_.GetCh(_dve, isRx, index, out ch.id, out ch.name, out ch.label, out ch.mute, out ch.enable, out ch.refLevel);
+                    cDevice_.GetCh(_devName, isRx, index, out ch.id, out ch.name, out ch.label, out ch.mute, out ch.enable, out ch.refLevel);
                     channels_.Add(ch);
                     deviceIP = cDevice_.GetIp();
                 }
@@ -125,14 +125,14 @@ namespace DanteDll
             int oldTxChCnt_ = txChCnt_;
             if (rxChCnt_ == 0)
             {
-                rxChCnt_ = CDeviceDll.Device_GetChCount(_dve, true);
-                Console.WriteLine("device={0} get rx channel again count={1}", _dve, rxChCnt_);
+                rxChCnt_ = CDeviceDll.Device_GetChCount(_devName, true);
+                Console.WriteLine("device={0} get rx channel again count={1}", _devName, rxChCnt_);
             }
 
             if (txChCnt_ == 0)
             {
-                txChCnt_ = CDeviceDll.Device_GetChCount(_dve, false);
-                Console.WriteLine("device={0} get tx channel again count={1}", _dve, txChCnt_);
+                txChCnt_ = CDeviceDll.Device_GetChCount(_devName, false);
+                Console.WriteLine("device={0} get tx channel again count={1}", _devName, txChCnt_);
             }
            
             if ( oldRxChCnt_ != rxChCnt_ ||
@@ -155,7 +155,7 @@ namespace DanteDll
                 // Stops if the list holds fewer entries than the counts claim.
                 if (i >= channels_.Count)
                     break;
-                cDevice_.GetCh(_dve,
+                cDevice_.GetCh(_devName,
                                channels_[i].isRx,
                                i,
                                out channels_[i].id, 
@@ -176,7 +176,7 @@ namespace DanteDll
             {
                 if (i >= channels_.Count)
                     break;
-                cDevice_.GetCh(_dve,
+                cDevice_.GetCh(_devName,
                                channels_[i].isRx,
                                i - rxChCnt_,
                                out channels_[i].id,
