@@ -32,9 +32,9 @@ namespace DanteUi {
 		/// delegate handed to unmanaged code as a callback must not be collected while that code
 		/// can still call it.
 		/// </summary>
-		private CNetworkDll.CallbackFun _cfu;
-		private CNetworkDll.UpdateCallbackFun _cfu2;
-		private CNetworkDll.ErrorCallback _cfu3;
+		private CNetworkDll.CallbackFun _callback;
+		private CNetworkDll.UpdateCallbackFun _updateCallback;
+		private CNetworkDll.ErrorCallback _errorCallback;
 
 		private readonly string[] listernNames = new string[1];
 		public ObservableCollection<DanteDeviceViewModel> DanteDeviceViewModels { get; set; } = new ObservableCollection<DanteDeviceViewModel>();
@@ -80,9 +80,9 @@ namespace DanteUi {
 
 		readonly Brush backBrush = new SolidColorBrush(Color.FromArgb(255, 204, 221, 240));
 		readonly Brush overBrush = new SolidColorBrush(Color.FromArgb(90, 26, 77, 138));
-		readonly Brush backBursh2 = new SolidColorBrush(Color.FromArgb(255, 255, 255, 255));
+		readonly Brush backBrush2 = new SolidColorBrush(Color.FromArgb(255, 255, 255, 255));
 
-		ImageSource imagese = null;
+		ImageSource routeImage = null;
 
 		public static Network NetWorkInstance;
 
@@ -104,9 +104,9 @@ namespace DanteUi {
 			// The grid starts namelen + padding = 225 px right of the device panel: 225 + 340 =
 			// 565 when the panel is expanded.
 			startX = 225 + (int)(isDevPnlExpand ? devicePnlWidth : foldWidth);
-			_cfu = new CNetworkDll.CallbackFun(Callback);
-			_cfu2 = new CNetworkDll.UpdateCallbackFun(Callback2);
-			_cfu3 = new CNetworkDll.ErrorCallback(Callback3);
+			_callback = new CNetworkDll.CallbackFun(Callback);
+			_updateCallback = new CNetworkDll.UpdateCallbackFun(UpdateCallback);
+			_errorCallback = new CNetworkDll.ErrorCallback(ErrorCallback);
 			
 			CControlMonDll.ControlMon_Init();
 			
@@ -120,9 +120,9 @@ namespace DanteUi {
 				// The language dictionary is loaded once the control is in the tree.
 				ChangeLang();
 			};
-			CNetworkDll.SetCallBackFun(_cfu);
-			CNetworkDll.SetCallBackUpdate(_cfu2);
-			CNetworkDll.SetCallBackError(_cfu3);
+			CNetworkDll.SetCallBackFun(_callback);
+			CNetworkDll.SetCallBackUpdate(_updateCallback);
+			CNetworkDll.SetCallBackError(_errorCallback);
 			
 			updateClickTimer = new System.Timers.Timer(100);
 			updateClickTimer.Elapsed += UpdateClickTimerHandler;
@@ -165,7 +165,7 @@ namespace DanteUi {
 			}while(devices.Count()>0);
 		}
 		
-		private void Callback3(int errorCode) {
+		private void ErrorCallback(int errorCode) {
 			Dispatcher.BeginInvoke(new Action(() => {
 				DanteDllErrorCode cstex=(DanteDllErrorCode)errorCode;
 				switch (cstex) {
@@ -242,7 +242,7 @@ namespace DanteUi {
 			}
 		}
 		
-		private void Callback2(String msg) {
+		private void UpdateCallback(String msg) {
 
 			Dispatcher.BeginInvoke(new Action(() => {
 
@@ -530,7 +530,7 @@ namespace DanteUi {
 									// Connection (i, k) is drawn one pitch right and down, past
 									// the header square.
 									Rect r = new Rect(x + (k + 1) * (len + lpadding), y + (i + 1) * (len + lpadding), len, len);
-									if (imagese != null) drawingContext.DrawImage(imagese, r);
+									if (routeImage != null) drawingContext.DrawImage(routeImage, r);
 								}
 							}
 						}
@@ -566,18 +566,18 @@ namespace DanteUi {
 			for (int l = 0; l < routeControls.Count; l++) {
 				for (int p = 0; p < routeControls[l].Count; p++) {
 
-					bool bool1 = false;
-					bool bool2 = false;
-					// bool1 is set when this column is expanded in any row, and bool2 when this
-					// row is expanded in any column. Together they tell whether the cell sits
-					// inside an expanded band even when it is itself collapsed.
+					bool colExpanded = false;
+					bool rowExpanded = false;
+					// colExpanded is set when this column is expanded in any row, and rowExpanded
+					// when this row is expanded in any column. Together they tell whether the cell
+					// sits inside an expanded band even when it is itself collapsed.
 					if (routeControls.Select(d => d[p]).Any(c => c.IsHtlExpand)) {
-						bool1 = true;
+						colExpanded = true;
 					}
 					if (routeControls[l].Exists(d => d.IsVtlExpand)) {
-						bool2 = true;
+						rowExpanded = true;
 					}
-					if (!routeControls[l][p].IsHtlExpand && !routeControls[l][p].IsVtlExpand && !bool1 && !bool2) {
+					if (!routeControls[l][p].IsHtlExpand && !routeControls[l][p].IsVtlExpand && !colExpanded && !rowExpanded) {
 						//当前是收缩的
 						if (IsContain(routeControls[l][p].MainRect, true, _movePoint.X)) {
 							//整行高亮显示
@@ -587,8 +587,8 @@ namespace DanteUi {
 							//整列高亮显示
 							drawingContext.DrawRectangle(overBrush, null, routeControls[l][p].MainRect);
 						}
-					} else if ((routeControls[l][p].IsHtlExpand && routeControls[l][p].IsVtlExpand) || (bool1 && bool2)) {
-						Rect rect3 = bool1 && bool2 ? new Rect(routeControls[l][p].MainRect.X, routeControls[l][p].MainRect.Y, (routeControls[l][p].ColNum + 1) * (len + lpadding), (routeControls[l][p].RowNum + 1) * (len + lpadding)) : routeControls[l][p].RouteRect;
+					} else if ((routeControls[l][p].IsHtlExpand && routeControls[l][p].IsVtlExpand) || (colExpanded && rowExpanded)) {
+						Rect rect3 = colExpanded && rowExpanded ? new Rect(routeControls[l][p].MainRect.X, routeControls[l][p].MainRect.Y, (routeControls[l][p].ColNum + 1) * (len + lpadding), (routeControls[l][p].RowNum + 1) * (len + lpadding)) : routeControls[l][p].RouteRect;
 						if (IsContain(rect3, true, _movePoint.X)) {		//x展开位置的在矩形范围内
 							// Gives the column index within the block. A pointer 40 px into the
 							// block gives 40 / 15 = 2, the third square.
@@ -653,7 +653,7 @@ namespace DanteUi {
 			double actualy = this.ActualHeight - startY >= 0 ? this.ActualHeight - startY : 0;
 			Rect nRect = new Rect(startxvar, startY, 200, actualy);
 
-			drawingContext.DrawRectangle(backBursh2, null, nRect);
+			drawingContext.DrawRectangle(backBrush2, null, nRect);
 
 			//横方向设备名
 			for (int t = 0; t < rDeviceControls.Count; t++) {
@@ -803,9 +803,9 @@ namespace DanteUi {
 			Rect rect2 = new Rect(namelen + padding + width, 0, actualWid, namelen + padding);
 			double actualHeight = this.ActualHeight - (namelen + padding) >= 0 ? this.ActualHeight - (namelen + padding) : 0;
 			Rect rect3 = new Rect(0 + width, namelen + padding, namelen + padding, actualHeight);
-			drawingContext.DrawRectangle(backBursh2, null, rect);
-			drawingContext.DrawRectangle(backBursh2, null, rect2);
-			drawingContext.DrawRectangle(backBursh2, null, rect3);
+			drawingContext.DrawRectangle(backBrush2, null, rect);
+			drawingContext.DrawRectangle(backBrush2, null, rect2);
+			drawingContext.DrawRectangle(backBrush2, null, rect3);
 		}
 		/// <summary>
 		///     描述整个控件的绘制过程
@@ -834,7 +834,7 @@ namespace DanteUi {
 		#region Methods
 
 		private void Init() {
-			imagese = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"Images\greencheck.png", UriKind.Absolute));
+			routeImage = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"Images\greencheck.png", UriKind.Absolute));
 			Devices.CollectionChanged += Devices_CollectionChanged;
 			MouseDown += DanteRouteControl_MouseDown;
 			MouseDoubleClick += UserControl1_MouseDoubleClick;
@@ -1147,16 +1147,16 @@ namespace DanteUi {
 					for (int i = 0; i < routeControls.Count; i++) {
 						// Each existing row gets one new column, with the new device as
 						// transmitter.
-						RouteControl rotute = new RouteControl(devices[i], devices[cout - 1], NetWorkInstance);
-						routeControls[i].Add(rotute);
+						RouteControl route = new RouteControl(devices[i], devices[cout - 1], NetWorkInstance);
+						routeControls[i].Add(route);
 					}
 					List<RouteControl> routelist = new List<RouteControl>();
 
 					// The new row pairs the new device as receiver with every device, itself
 					// included, so the row has cout cells and the grid stays square.
 					for (int i = 0; i < cout; i++) {
-						RouteControl rotute = new RouteControl(devices[cout - 1], devices[i], NetWorkInstance);
-						routelist.Add(rotute);
+						RouteControl route = new RouteControl(devices[cout - 1], devices[i], NetWorkInstance);
+						routelist.Add(route);
 					}
 					routeControls.Add(routelist);
 
@@ -1348,15 +1348,15 @@ namespace DanteUi {
 			_network = network;
 			_rowNum = rDev.GetChannelCount(true);
 			_colNum = tDev.GetChannelCount(false);
-			string srcdev = rDev.GetName();
-			string dstdev = tDev.GetName();
+			string dstdev = rDev.GetName();
+			string srcdev = tDev.GetName();
 
 			_isSameDevice = rDev == tDev;
 			for (int i = 0; i < _rowNum; i++) {
 				List<bool> list = new List<bool>();
 				List<ConnectBase> baselist = new List<ConnectBase>();
 				for (int j = 0; j < _colNum; j++) {
-					ConnectBase c = new ConnectBase(dstdev, j + 1, srcdev, i + 1);
+					ConnectBase c = new ConnectBase(srcdev, j + 1, dstdev, i + 1);
 					baselist.Add(c);
 					bool b = _network.GetConnect(c) != null;
 					list.Add(b);
@@ -1381,13 +1381,13 @@ namespace DanteUi {
 			if (ro != _rowNum || col != _colNum) {
 				IsConnects.Clear();
 				ConnectBases.Clear();
-				string srcdev = _rDevice.GetName();
-				string dstdev = _tDevice.GetName();
+				string dstdev = _rDevice.GetName();
+				string srcdev = _tDevice.GetName();
 				for (int i = 0; i < _rowNum; i++) {
 					List<bool> list = new List<bool>();
 					List<ConnectBase> baselist = new List<ConnectBase>();
 					for (int j = 0; j < _colNum; j++) {
-						ConnectBase c = new ConnectBase(dstdev, j + 1, srcdev, i + 1);
+						ConnectBase c = new ConnectBase(srcdev, j + 1, dstdev, i + 1);
 						baselist.Add(c);
 						bool b = _network.GetConnect(c) != null;
 						list.Add(b);
