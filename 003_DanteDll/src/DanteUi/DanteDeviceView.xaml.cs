@@ -25,7 +25,7 @@ namespace DanteUi
         private void ChangeLang()
         {
             XDocument doc = XDocument.Load(AppDomain.CurrentDomain.BaseDirectory + @"Config\sys.xml");
-            string lang = doc.Root.Element("Language").Value.ToString();
+            string lang = doc.Root.Element("Language").Value;
             ResourceDictionary res_dict = new ResourceDictionary();
             res_dict.Source = new Uri(AppDomain.CurrentDomain.BaseDirectory + @"Resources\StringResource." + lang + @".xaml", UriKind.Absolute);
             // Replaces only the first merged dictionary. With none present, the language does not

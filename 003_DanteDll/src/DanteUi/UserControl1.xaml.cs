@@ -167,8 +167,7 @@ namespace DanteUi {
 		
 		private void ErrorCallback(int errorCode) {
 			Dispatcher.BeginInvoke(new Action(() => {
-				DanteDllErrorCode cstex=(DanteDllErrorCode)errorCode;
-				switch (cstex) {
+				switch ((DanteDllErrorCode)errorCode) {
 					case  DanteDllErrorCode.ReNameError:
 						// The message text comes from the current language dictionary in slot 0,
 						// under the key ReNameTip.
@@ -229,7 +228,7 @@ namespace DanteUi {
 
 		private void ChangeLang(){
 			XDocument doc = XDocument.Load(AppDomain.CurrentDomain.BaseDirectory + "Config\\sys.xml");
-			string lang = doc.Root.Element("Language").Value.ToString();
+			string lang = doc.Root.Element("Language").Value;
 			ResourceDictionary dic = new ResourceDictionary();
 			dic.Source =  new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources\\StringResource." + lang + ".xaml", UriKind.Absolute);
 
@@ -272,8 +271,8 @@ namespace DanteUi {
 				else {
 					// Only the first Size bytes are passed to the struct conversion; Array.Copy
 					// throws if Size is larger than Data.
-					Byte[] data = new byte[(int)param.Size];
-					Array.Copy(param.Data, data, (int)param.Size);
+					Byte[] data = new byte[param.Size];
+					Array.Copy(param.Data, data, param.Size);
 					rec_Dev.DevModel.Name = recdevname;
 					
 					switch ((QueryType)param.StType) {
@@ -441,12 +440,12 @@ namespace DanteUi {
 						case QueryType.Clock:
 							DanteClockStatus danteClockStatus = (DanteClockStatus)DataPack.ToStruct(data, typeof(DanteClockStatus));
 							// Any non-zero ClockPreferred marks the device as preferred master.
-							rec_Dev.DevModel.IsPreMaster = danteClockStatus.ClockPreferred == 0 ? false : true;
+							rec_Dev.DevModel.IsPreMaster = danteClockStatus.ClockPreferred != 0;
 							rec_Dev.DevModel.ClockPri = "Primary: " + System.Text.Encoding.UTF8.GetString(danteClockStatus.State1).TrimEnd('\0');
 							rec_Dev.DevModel.ClockSec = "Secondary: " + System.Text.Encoding.UTF8.GetString(danteClockStatus.State2).TrimEnd('\0');
 							//update sml
-							rec_Dev.SmlDevModel.PriClock1=System.Text.Encoding.UTF8.GetString(danteClockStatus.State1).TrimEnd('\0')??"";
-							rec_Dev.SmlDevModel.SecClock1=System.Text.Encoding.UTF8.GetString(danteClockStatus.State2).TrimEnd('\0')??"";
+							rec_Dev.SmlDevModel.PriClock1=System.Text.Encoding.UTF8.GetString(danteClockStatus.State1).TrimEnd('\0');
+							rec_Dev.SmlDevModel.SecClock1=System.Text.Encoding.UTF8.GetString(danteClockStatus.State2).TrimEnd('\0');
 							break;
 						default:
 							break;
@@ -1486,17 +1485,17 @@ namespace DanteUi {
 			}
 			for (int i = 0; i < ChnNum; i++) {
 				// Dction is H exactly when IsR is true, so this reads the same direction as IsR.
-				Lables[i] = Dev.GetChannel(Dction == Direction.H ? true : false, i + 1).label;
-				RealChnNames[i] = Dev.GetChannel(Dction == Direction.H ? true : false, i + 1).name;
+				Lables[i] = Dev.GetChannel(Dction == Direction.H, i + 1).label;
+				RealChnNames[i] = Dev.GetChannel(Dction == Direction.H, i + 1).name;
 				// Receivers always show the channel name here, while transmitters prefer the
 				// label.
 				if (IsR) {
-					ChnNames[i] = Dev.GetChannel(Dction == Direction.H ? true : false, i + 1).name;
+					ChnNames[i] = Dev.GetChannel(Dction == Direction.H, i + 1).name;
 				} else {
-					if (Dev.GetChannel(Dction == Direction.H ? true : false, i + 1).label.Equals(string.Empty)) {
-						ChnNames[i] = Dev.GetChannel(Dction == Direction.H ? true : false, i + 1).name;
+					if (Dev.GetChannel(Dction == Direction.H, i + 1).label.Equals(string.Empty)) {
+						ChnNames[i] = Dev.GetChannel(Dction == Direction.H, i + 1).name;
 					} else {
-						ChnNames[i] = Dev.GetChannel(Dction == Direction.H ? true : false, i + 1).label;
+						ChnNames[i] = Dev.GetChannel(Dction == Direction.H, i + 1).label;
 					}
 				}
 
