@@ -103,7 +103,7 @@ namespace DanteUi {
 			}
 			// The grid starts namelen + padding = 225 px right of the device panel: 225 + 340 =
 			// 565 when the panel is expanded.
-			startX = 225 + (int)(isDevPnlExpand ? devicePnlWidth : foldWidth);
+			startX = namelen + padding + (int)(isDevPnlExpand ? devicePnlWidth : foldWidth);
 			_callback = new CNetworkDll.CallbackFun(Callback);
 			_updateCallback = new CNetworkDll.UpdateCallbackFun(UpdateCallback);
 			_errorCallback = new CNetworkDll.ErrorCallback(ErrorCallback);
@@ -794,7 +794,7 @@ namespace DanteUi {
 		/// </summary>
 		/// <param name="drawingContext"></param>
 		private void DrawRect(DrawingContext drawingContext) {
-			double width = this.isDevPnlExpand ? this.devicePnlWidth : 20;
+			double width = this.isDevPnlExpand ? this.devicePnlWidth : foldWidth;
 			Rect rect = new Rect(0 + width, 0, namelen + padding, namelen + padding);
 			double actualWid = this.ActualWidth - (namelen + padding) >= 0 ? this.ActualWidth - (namelen + padding) : 0;
 			// The three white rectangles cover the top-left corner, the top strip and the left
@@ -1246,12 +1246,12 @@ namespace DanteUi {
 			// With no vertical scrolling the grid returns to its home position 225 below the top;
 			// the horizontal case below does the same after the device panel.
 			if (rBar.Visibility == Visibility.Hidden) {
-				startY = 100 + 125;
+				startY = namelen + padding;
 			} else {
 				startY = (int)GetStartValue(rBar.Value, height1, ActualHeight - 20);
 			}
 			if (bBar.Visibility == Visibility.Hidden) {
-				startX = 100 + 125 + (int)(isDevPnlExpand ? devicePnlWidth : foldWidth);
+				startX = namelen + padding + (int)(isDevPnlExpand ? devicePnlWidth : foldWidth);
 			} else {
 				startX = (int)GetStartValue(bBar.Value, (width1 + 20), (ActualWidth - (isDevPnlExpand ? devicePnlWidth : foldWidth))) + (int)(isDevPnlExpand ? devicePnlWidth : foldWidth);
 			}
@@ -1263,7 +1263,7 @@ namespace DanteUi {
 			// when DrawRoute recomputes startX.
 			isDevPnlExpand = !b.IsChecked.Value;
 			listItems.Visibility = isDevPnlExpand ? Visibility.Visible : Visibility.Collapsed;
-			listGrid.Width = isDevPnlExpand ? devicePnlWidth : 20;
+			listGrid.Width = isDevPnlExpand ? devicePnlWidth : foldWidth;
 			eCheckbox.Margin = isDevPnlExpand ? new Thickness(320, 0, 0, 0) : new Thickness(0, 0, 0, 0);
 			refreshBtn.Visibility = isDevPnlExpand ? Visibility.Visible : Visibility.Collapsed;
 			
