@@ -17,8 +17,7 @@ namespace PanelControlsDLL.Wpf.CustomControl
         /// </summary>
         private static void DependencyPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ButtonEx circleIndicator = (ButtonEx)d;
-            circleIndicator.InvalidateVisual();
+            ((ButtonEx)d).InvalidateVisual();
         }
         public bool IsChecked
         {

@@ -78,7 +78,7 @@ namespace PanelControlsDLL.Wpf.View
                 {
                     UDP2.keyValuePairs_UdpIndex.Add(IPAddress.Parse(ips), udp_index);
                     // isAuto and IsOnline are passed but GetPanelMode does not use them.
-                    PanelMode mode = GetPanelMode("Panel", ips, (data.isAuto == 1) ? true : false, (data.isAonline == 0) ? true : false);
+                    PanelMode mode = GetPanelMode("Panel", ips, data.isAuto == 1, data.isAonline == 0);
                     this.pnl_panel.Children.Add(mode);
                     udp_index++;
                 }
